@@ -106,9 +106,7 @@ public class SoundManager : MonoBehaviour {
 	public static void CrowdCheer() {
 		
 		if(cheerTimer < 0) {
-			// The upper bound is excluded and Length - 1 is passed, so the last crowd clip is
-			// never picked.
-			int soundChoice = Random.Range(0, crowd.Length - 1);		
+			int soundChoice = Random.Range(0, crowd.Length);		
 			a.PlayOneShot(crowd[soundChoice]);
 			
 			cheerTimer = cheerTimerMax;

@@ -1,0 +1,6 @@
+public enum ItemType {
+	sword,
+	shield,
+	helm,
+	mode
+}

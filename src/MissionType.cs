@@ -1,0 +1,20 @@
+public enum MissionType {
+	kill,
+	crit,
+	fall,
+	killsWhilePartnerDead,
+	noFallRound,
+	noMoreMissions,
+	noThrowRound,
+	oneTripNumber,
+	save,
+	saveThrow,
+	swordThrow,
+	throwGiant,
+	throwKillNumber,
+	trip,
+	tripGiant,
+	killFrenzyExhasted,
+	roundTwoMinutes,
+	roundOneMinute
+}

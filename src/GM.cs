@@ -56,6 +56,7 @@ public class GM : MonoBehaviour {
 		cameraManager = GameObject.Find("CameraRig").GetComponent<CameraManager>();
 		score = 0;
 		enemies.Clear();
+		targetableEnemies.Clear();
 		
 		gameTimer = 0;
 		

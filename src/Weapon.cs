@@ -32,11 +32,15 @@ public class Weapon : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The swing covers the blade's length around a point half a blade in front, so a foe standing
+	/// on the fighter is struck too.
+	/// </summary>
 	bool InReach(Vector3 target) {
-		Vector2 offset = target - transform.position;
+		float length = reach * Mathf.Abs(transform.lossyScale.y);
 		float angle = transform.eulerAngles.z / Mathf.Rad2Deg;
-		float ahead = -offset.x * Mathf.Sin(angle) + offset.y * Mathf.Cos(angle);
-		return ahead >= 0 && offset.magnitude < reach * Mathf.Abs(transform.lossyScale.y);
+		Vector2 middle = (Vector2)transform.position + new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle)) * (length/2);
+		return Vector2.Distance(target, middle) < length;
 	}
 
 	void Strike(Player target, bool byPlayer) {

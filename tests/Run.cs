@@ -26,7 +26,18 @@ static class Run {
 	public static void Arena (bool rounds = false) {
 		Level("TestScene");
 		Host.Frame();
-		if (!rounds) Find<LevelManager>().gameObject.SetActive(false);
+		if (!rounds) Quiet();
+	}
+
+	/// <summary>Holds the round loop back, so that only the test's own enemies come.</summary>
+	public static void Quiet () { Find<LevelManager>().gameObject.SetActive(false); }
+
+	/// <summary>The start screen tapped after its splash: the first time, a solo touch game.</summary>
+	public static void TapStart () {
+		Host.Seconds(3.5f);
+		Tap("TapToStart");
+		Until(() => Application.loadedLevelName != Levels.StartMenu, 1);
+		Host.Frame();
 	}
 
 	public static T Find<T> () where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }

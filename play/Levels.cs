@@ -166,9 +166,9 @@ public static class Levels {
 
 		ResultsPanel results = Add<ResultsPanel>("ResultsPanel", Obj("Results", hud, 0, 0));
 		results.gameObject.AddComponent<Animator>();
-		results.scoreText = Text("Kills", results.gameObject, 0, 2.5f, "");
-		results.highScoreText = Text("Best", results.gameObject, 0, 2, "");
-		results.hintText = Text("Hint", results.gameObject, 0, -1, "");
+		results.scoreText = Text("ResultsScore", results.gameObject, 0, 2.5f, "");
+		results.highScoreText = Text("ResultsBest", results.gameObject, 0, 2, "");
+		results.hintText = Text("ResultsHint", results.gameObject, 0, -1, "");
 		results.questText = Missions("ResultsMissions", results.gameObject, 1);
 		results.retryButton = Button("RetryButton", results.gameObject, -3, -2.5f, 1.5f).gameObject;
 		results.gearMenuButton = Button("GearButton", results.gameObject, 0, -2.5f, 1.5f).gameObject;

@@ -39,9 +39,9 @@ namespace UnityEngine {
 		public static float dpi { get; internal set; }
 	}
 
-	public enum KeyCode { None, Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Q, U, L }
+	public enum KeyCode { Return, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, Q, U, L }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch {
 		public int fingerId;
@@ -76,7 +76,6 @@ namespace UnityEngine {
 		public static string[] GetJoystickNames () { return (string[])joystickNames.Clone(); }
 
 		public static Touch[] touches { get { return fingers.ToArray(); } }
-		public static int touchCount { get { return fingers.Count; } }
 
 		public static Vector3 mousePosition { get { return fingers.Count > 0 ? (Vector3)fingers[0].position : Vector3.zero; } }
 		public static bool GetMouseButton (int button) { return button == 0 && fingers.Count > 0 && fingers[0].phase != TouchPhase.Ended; }
@@ -132,11 +131,9 @@ namespace UnityEngine {
 
 	public static class Random {
 		static System.Random rng = new System.Random();
-		static int seedValue;
 
 		public static int seed {
-			get { return seedValue; }
-			set { seedValue = value; rng = new System.Random(value); }
+			set { rng = new System.Random(value); }
 		}
 
 		public static float value { get { return (float)rng.NextDouble(); } }

@@ -21,9 +21,10 @@ public static class Levels {
 		vars.gameObject.AddComponent<AudioSource>();
 		vars.companySplash = Add<FadeAfter>("CompanySplash", prefabs).transform;
 		vars.controllerSplash = Add<FadeAfter>("ControllerSplash", prefabs).transform;
-		foreach (FadeAfter splash in prefabs.GetComponentsInChildren<FadeAfter>()) {
-			splash.fadeAfter = 3;
+		foreach (Transform splash in new[] { vars.companySplash, vars.controllerSplash }) {
+			splash.GetComponent<FadeAfter>().fadeAfter = 3;
 			splash.gameObject.AddComponent<SpriteRenderer>();
+			Text(splash.name + "Text", splash.gameObject, 0, 0, splash.name);
 		}
 		GameObject loading = Text("Loading", null, 0, -4, "Loading...").gameObject;
 		loading.SetActive(false);
@@ -34,7 +35,9 @@ public static class Levels {
 		string[] entries = { "Keyboard solo", "Controller solo", "Keyboard co-op", "Controller co-op" };
 		menu.menuItems = new Transform[entries.Length];
 		for (int i = 0; i < entries.Length; i++) {
-			menu.menuItems[i] = Button("MenuItem" + (i + 1), menu.gameObject, 0, 1.5f - i, 4).transform;
+			TouchButton item = Button("MenuItem" + (i + 1), menu.gameObject, 0, 1.5f - i, 4);
+			item.height = 1;	// one row, so the entries' areas do not overlap
+			menu.menuItems[i] = item.transform;
 			Text("MenuText" + (i + 1), menu.menuItems[i].gameObject, 0, 0, entries[i]);
 		}
 

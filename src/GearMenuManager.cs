@@ -70,12 +70,14 @@ public class GearMenuManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The equipped label shows when the ally wears the browsed item.
+	/// The equipped label shows when the ally wears the browsed item, except the starter (id 0),
+	/// which both may share. The play row shows none.
 	/// </summary>
 	void ShowDetail() {
 		ItemSelection selection = current.GetComponent<ItemSelection>();
 		Item item = selection.GetTargetItem();
-		detailView.DisplayItem(item, selection.playerNumber, item == selection.CurrentAllyItem());
+		detailView.equippedText.renderer.enabled = false;
+		detailView.DisplayItem(item, selection.playerNumber, item == selection.CurrentAllyItem() && item.id != 0);
 	}
 
 	void ShowModel(ItemSelection selection) {

@@ -122,8 +122,8 @@ public class MenuManager : MonoBehaviour
             }
 
             // With no controllers only entry 0 is allowed. Otherwise the top index is joysticks +
-            // 1, so 1 controller gives 2.
-            int max = joysticks + 1;
+            // 1, so 1 controller gives 2, up to the last entry.
+            int max = Mathf.Min(joysticks + 1, menuItems.Length - 1);
 
             if (joysticks == 0)
             {

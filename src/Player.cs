@@ -1166,11 +1166,11 @@ public class Player : MonoBehaviour {
 				}		
 			} 
 		
-			// Only throws moving faster than 2 units/s hurt. They need an owner, and must not be
-			// deflected or this fighter's own. Slower thrown swords instead count as pickups
-			// below.
+			// Only throws moving faster than 2 units/s hurt. They need an owner and kills left, and
+			// must not be deflected or this fighter's own. Slower thrown swords instead count as
+			// pickups below.
 			if (thrown.rigidbody2D.velocity.magnitude > 2f && thrown.thrower != this && !thrown.deflected) {
-				if (thrown.thrower != null && (thrown.thrower.isPlayer != isPlayer)) {
+				if (thrown.thrower != null && thrown.killsRemaining > 0 && (thrown.thrower.isPlayer != isPlayer)) {
 					thrown.killsRemaining -= 1;
 
 					foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {

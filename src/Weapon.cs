@@ -12,7 +12,8 @@ public class Weapon : MonoBehaviour {
 
 	/// <summary>
 	/// The swing's hit: every living, standing fighter of the other side within reach in front of the
-	/// blade is struck, and the other side's flying swords there are turned back.
+	/// blade is struck, if its collider is on (not still walking in from its gate), and the other
+	/// side's flying swords there are turned back.
 	/// </summary>
 	public void Attack() {
 		Player owner = transform.parent.GetComponent<Player>();
@@ -20,7 +21,7 @@ public class Weapon : MonoBehaviour {
 		bool isPlayer = owner == null || owner.isPlayer;
 
 		foreach (Player p in new List<Player>(GM.enemies)) {
-			if (p.isPlayer != isPlayer && !p.dead && p.downCount == 0 && InReach(p.transform.position)) {
+			if (p.isPlayer != isPlayer && !p.dead && p.downCount == 0 && p.collider2D.enabled && InReach(p.transform.position)) {
 				Strike(p, isPlayer);
 			}
 		}

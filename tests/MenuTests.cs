@@ -58,8 +58,9 @@ public class MenuTests {
 		GameSetupVars vars = Run.Find<GameSetupVars>();
 		AudioSource drums = vars.GetComponent<AudioSource>();
 		Assert.True(drums.isPlaying);
-		Assert.Single(Object.FindObjectsOfType<FadeAfter>());
-		Host.Seconds(3.5f);
+		Host.Seconds(2.5f);
+		Assert.Single(Object.FindObjectsOfType<FadeAfter>());	// shown for 3 s, then it fades
+		Host.Seconds(1);
 		Run.Tap("TapToStart");
 		Run.Until(() => Application.loadedLevelName == "TestScene", 1);
 		Assert.False(drums.isPlaying);
@@ -81,6 +82,7 @@ public class MenuTests {
 		Host.Seconds(3.5f);
 		Run.Tap("TapToStart");
 		Assert.Equal("Rookie's Sword", Run.Text("DetailName"));
+		Assert.False(GameObject.Find("DetailEquipped").GetComponent<Renderer>().enabled);	// the starter is shared
 
 		Host.Press("RightArrow");
 		Assert.Equal("+25% Attack Size", Run.Text("DetailDescription"));
@@ -98,9 +100,9 @@ public class MenuTests {
 		Assert.Equal("Currently Equipped by Player", Run.Text("DetailEquipped"));
 		Assert.True(GameObject.Find("DetailEquipped").GetComponent<Renderer>().enabled);
 
-		for (int i = 0; i < 3; i++) Host.Press("DownArrow");
-		Host.Press("RightArrow");
+		Run.Tap("PlayRight");
 		Assert.Equal("Hard Mode", Run.Text("DetailName"));
+		Assert.False(GameObject.Find("DetailEquipped").GetComponent<Renderer>().enabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentModeIndex"));
 		Host.Press("Return");
 		Host.Frame();

@@ -92,6 +92,7 @@ namespace UnityEngine {
 		public static float Abs (float f) { return Math.Abs(f); }
 		public static float Sign (float f) { return f >= 0 ? 1 : -1; }
 		public static float Min (float a, float b) { return a < b ? a : b; }
+		public static int Min (int a, int b) { return a < b ? a : b; }
 		public static float Clamp (float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp (int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01 (float value) { return Clamp(value, 0, 1); }

@@ -100,7 +100,7 @@ public class ChainManager : MonoBehaviour {
 			}
 		}
 		if (GM.player2.dead || (GM.player2.downCount > 0 && !GM.player2.pinned)) {
-			if (distanceBetween > (GM.player1.maxDistance+0.15f)) {
+			if (distanceBetween > (GM.player2.maxDistance+0.15f)) {
 				GM.player2.transform.position = Vector3.Lerp(newEndPos,newStartPos,0.002f);
 			}
 		}

@@ -108,7 +108,7 @@ public class GM : MonoBehaviour {
 		}
 		
 		if (!gamePaused) {
-			if (player1.pinned || player2.pinned && !(player1.pinned && player2.pinned)) {
+			if ((player1.pinned || player2.pinned) && !(player1.pinned && player2.pinned)) {
 				warningAnimator.SetBool("PlayerDown", true);
 				SoundManager.DownWarning(true);
 				// Time slows to 0.6 while the warning shows. The handle is kept so that only one

@@ -163,8 +163,8 @@ public class InventoryManager : Singleton<InventoryManager> {
 
 
 	/// <summary>
-	/// Level 0 always unlocks hard mode. Levels 1 to 3 pick one locked item at random, and null
-	/// comes back once nothing is left to pick.
+	/// Level 0 always unlocks hard mode. Levels 1 to 3 pick one locked item at random, from a lower
+	/// level once theirs are all unlocked, and null comes back once nothing is left to pick.
 	/// </summary>
 	public Item UnlockRandomItem(int rewardLevel) {
 		ArrayList allItems = null;
@@ -183,30 +183,29 @@ public class InventoryManager : Singleton<InventoryManager> {
 	}
 
 	/// <summary>
-	/// Level n covers ids (n-1)*5+1 to n*5 for each type, so level 2 checks ids 6 to 10. The outer
-	/// loop runs again only while the list is empty, but it keeps indexing by level rather than i,
-	/// so it rescans the same ids.
+	/// Level n covers ids (n-1)*5+1 to n*5 for each type, so level 2 checks ids 6 to 10. While the
+	/// list is empty the outer loop moves down a level, to lowest at the least.
 	/// </summary>
-	private ArrayList GetAllLockedItems(int level) {
+	private ArrayList GetAllLockedItems(int level, int lowest = 1) {
 		ArrayList allLockedItems = new ArrayList();
 		// move up in rank untill something is unlocked
-		for (int i = level; allLockedItems.Count == 0 && i > 0; i--) {
+		for (int i = level; allLockedItems.Count == 0 && i >= lowest; i--) {
 			// add locked swords
 			for (int j = 0; j < 5; j++) {
-				if (!IsItemUnlocked(ItemType.sword, j + (level-1)*5 + 1)) {
-					allLockedItems.Add(StatManager.swords[j + (level-1)*5 + 1]);
+				if (!IsItemUnlocked(ItemType.sword, j + (i-1)*5 + 1)) {
+					allLockedItems.Add(StatManager.swords[j + (i-1)*5 + 1]);
 				}
 			}
 			// add locked shields
 			for (int j = 0; j < 5; j++) {
-				if (!IsItemUnlocked(ItemType.shield, j + (level-1)*5 + 1)) {
-					allLockedItems.Add(StatManager.shields[j + (level-1)*5 + 1]);
+				if (!IsItemUnlocked(ItemType.shield, j + (i-1)*5 + 1)) {
+					allLockedItems.Add(StatManager.shields[j + (i-1)*5 + 1]);
 				}
 			}
 			// add locked helms
 			for (int j = 0; j < 5; j++) {
-				if (!IsItemUnlocked(ItemType.helm, j + (level-1)*5 + 1)) {
-					allLockedItems.Add(StatManager.helms[j + (level-1)*5 + 1]);
+				if (!IsItemUnlocked(ItemType.helm, j + (i-1)*5 + 1)) {
+					allLockedItems.Add(StatManager.helms[j + (i-1)*5 + 1]);
 				}
 			}
 		}
@@ -275,12 +274,15 @@ public class InventoryManager : Singleton<InventoryManager> {
 		// Slots reset to the first three missions in the list.
 		PlayerPrefs.SetInt("Mission1", 1);
 		PlayerPrefs.SetInt("Mission2", 2);
+		PlayerPrefs.SetInt("MissionProgress0", 0);
+		PlayerPrefs.SetInt("MissionProgress1", 0);
+		PlayerPrefs.SetInt("MissionProgress2", 0);
 	}
 
 	public int NumberOfItemsUnlockedByRarity(int level) {
 		// Fifteen is the 16 ids minus the always-unlocked id 0. Five ids per type per level means
-		// the result counts the items found across all three types.
-		return (16-1)-GetAllLockedItems(level).Count;
+		// the result counts the items found across all three types. Only this level is scanned.
+		return (16-1)-GetAllLockedItems(level, level).Count;
 	}
 
 	public List<Item> GetUnlockedItemsOfType(ItemType type) {

@@ -193,14 +193,6 @@ public class LevelManager : Singleton<LevelManager> {
         gateThree.done = false;
         gateFour.done = false;
 
-        if (GM.isMobile)
-        {
-            gateOneArray[0] += mobileTimeModifier;
-            gateTwoArray[0] += mobileTimeModifier;
-            gateThreeArray[0] += mobileTimeModifier;
-            gateFourArray[0] += mobileTimeModifier;
-        }
-
         gateOne.StartCoroutine(gateOne.SpawnEnemies(gateOneArray));
         gateTwo.StartCoroutine(gateTwo.SpawnEnemies(gateTwoArray));
         gateThree.StartCoroutine(gateThree.SpawnEnemies(gateThreeArray));

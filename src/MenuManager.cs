@@ -219,9 +219,9 @@ public class MenuManager : MonoBehaviour
     {
         loadingOverlay.SetActive(true);
 
-        PlayerPrefs.SetInt("PlayedGame", 1);
-
         yield return StartCoroutine(Auto.Wait(0.4f));
+        // Saved after the wait, so a second press in it still finds a first game.
+        PlayerPrefs.SetInt("PlayedGame", 1);
         Application.LoadLevel("TestScene");
     }
 }

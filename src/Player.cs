@@ -1779,7 +1779,7 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	bool IsCloseExecute() {
 		foreach (var p in GM.enemies) {
-			if (p.downCount != 0 && !p.pinned && !p.dead) {
+			if (p.isPlayer != isPlayer && p.downCount != 0 && !p.pinned && !p.dead) {
 				if (Vector2.Distance(transform.position, p.transform.position) < executeRange) {
 					return true;
 				}

@@ -235,8 +235,8 @@ public class ResultsPanel : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Waits one second, then for any key; the tweet inputs are tested first so they share the
-	/// score without closing the panel.
+	/// Waits one second, then for any key to go down; the tweet inputs are tested first so they
+	/// share the score without closing the panel.
 	/// </summary>
 	IEnumerator WaitForInputAnyKey() {
 		yield return StartCoroutine(Auto.Wait(1.0f));
@@ -246,7 +246,7 @@ public class ResultsPanel : MonoBehaviour {
 		while(!done) {
 			if( Input.GetButtonDown("Throw1") || Input.GetButtonDown("Throw2") || Input.GetButtonDown("KThrow1") || tweetButton.GetComponent<TouchButton>().ButtonReleased ) {			
 				GM.TweetScore();
-			} else if( Input.anyKey) {
+			} else if( Input.anyKeyDown) {
 				done = true;
 			}
 			

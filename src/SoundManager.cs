@@ -67,8 +67,11 @@ public class SoundManager : MonoBehaviour {
 		// Counts down without limit; CrowdCheer checks for below zero, not for zero.
 		cheerTimer -= Time.deltaTime;
 		
-		// drumPlayerDownScale is 0 while a player is down, which silences the drums.
-		drums.volume = drumPlayerDownScale * GetDrumVolume();
+		// drumPlayerDownScale is 0 while a player is down, which silences the drums. EndGame sets
+		// them for the rest of the game.
+		if (!gameOver) {
+			drums.volume = drumPlayerDownScale * GetDrumVolume();
+		}
 	}
 	
 	/// <summary>
@@ -152,9 +155,6 @@ public class SoundManager : MonoBehaviour {
 		gameOver = true;
 		crowdAmbient.volume = 0.2f;
 		a.volume = 1.0f;
-		
-		// Update sets the drum volume again each frame, so this value is replaced on the next
-		// frame.
 		drums.volume = 0.2f;
 	}
 	

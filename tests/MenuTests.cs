@@ -18,13 +18,16 @@ public class MenuTests {
 		for (int i = 0; i < 3; i++) Host.Press("DownArrow");
 		Assert.Equal(menu.menuItems[2].position, menu.selection.position);
 		Assert.Equal(0.5f, menu.menuItems[3].GetComponentInChildren<TextMesh>().color.a);
-		Host.Press("UpArrow");
-		Host.Press("UpArrow");
+		// Three pads allow every entry, and the cursor stops at the last.
+		Host.Joysticks("Pad", "Pad", "Pad");
+		for (int i = 0; i < 3; i++) Host.Press("DownArrow");
+		Assert.Equal(menu.menuItems[3].position, menu.selection.position);
+		for (int i = 0; i < 3; i++) Host.Press("UpArrow");
 		Host.Press("Return");
 		Assert.True(GameObject.Find("Loading").activeSelf);
-		Assert.Equal(1, PlayerPrefs.GetInt("PlayedGame"));
 		Run.Until(() => Application.loadedLevelName == "TestScene", 1);
 		Assert.Equal("TestScene", Application.loadedLevelName);
+		Assert.Equal(1, PlayerPrefs.GetInt("PlayedGame"));
 		Assert.True(vars.isKeyboard && vars.isSinglePlayer);
 		Run.NoErrors();
 	}

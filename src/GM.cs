@@ -127,11 +127,6 @@ public class GM : MonoBehaviour {
 				}
 				warningSpriteRenderer.enabled = false;
 			}
-			// Once both players are pinned, normal speed returns.
-			if (player1.pinned && player2.pinned && gmTimeScale != null) {
-				TimeManager.RemoveScale(gmTimeScale);
-				gmTimeScale = null;
-			}
 		}
 		
 		tripMissionTimer += Time.deltaTime;

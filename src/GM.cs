@@ -84,7 +84,7 @@ public class GM : MonoBehaviour {
 		hardMode = PlayerPrefs.GetInt("CurrentModeIndex") == 1;
 
 		// The timer is shown only when a counted mission needs a one- or two-minute round.
-		foreach (Mission m in Singleton<InventoryManager>.Instance.currentMissions) {
+		foreach (Mission m in InventoryManager.Instance.currentMissions) {
 			if (hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.session) {
 				if (m.type == MissionType.roundOneMinute || m.type == MissionType.roundTwoMinutes) {
 					timerText.gameObject.SetActive(true);
@@ -96,7 +96,7 @@ public class GM : MonoBehaviour {
 	void Update () {
 		scoreText.text = score.ToString();
 		
-		if (Singleton<LevelManager>.Instance.started) {
+		if (LevelManager.Instance.started) {
 			gameTimer += Time.deltaTime;
 		}
 

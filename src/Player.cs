@@ -817,7 +817,7 @@ public class Player : MonoBehaviour {
 		hasFallen = true;
 
 		if (isPlayer) {
-			foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+			foreach (var m in InventoryManager.Instance.currentMissions) {
 				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 					if (m.type == MissionType.fall) {
 						m.progress += 1;
@@ -825,7 +825,7 @@ public class Player : MonoBehaviour {
 				}
 			}
 		} else {
-			foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+			foreach (var m in InventoryManager.Instance.currentMissions) {
 				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 					if (m.type == MissionType.killFrenzyExhasted  && playerNumber == -5 && energy == 0) {
 						m.progress += 1;
@@ -1067,7 +1067,7 @@ public class Player : MonoBehaviour {
 
 		if (!isPlayer) {
 			GM.score++;
-			foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+			foreach (var m in InventoryManager.Instance.currentMissions) {
 				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 					if (m.type == MissionType.kill) {
 						m.progress += 1;
@@ -1173,7 +1173,7 @@ public class Player : MonoBehaviour {
 				if (thrown.thrower != null && thrown.killsRemaining > 0 && (thrown.thrower.isPlayer != isPlayer)) {
 					thrown.killsRemaining -= 1;
 
-					foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+					foreach (var m in InventoryManager.Instance.currentMissions) {
 						if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 							if (m.type == MissionType.swordThrow) {
 								m.progress += 1;
@@ -1284,7 +1284,7 @@ public class Player : MonoBehaviour {
 							GM.tripMissionCounter++;
 						}
 
-						foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+						foreach (var m in InventoryManager.Instance.currentMissions) {
 							if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 								if (m.type == MissionType.trip) {
 									m.progress += 1;
@@ -1459,7 +1459,7 @@ public class Player : MonoBehaviour {
 	public void Unpin() {
 		pinned = false;
 		if (isPlayer) {
-			foreach (var m in Singleton<InventoryManager>.Instance.currentMissions) {
+			foreach (var m in InventoryManager.Instance.currentMissions) {
 				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 					if (m.type == MissionType.save) {
 						// Freeing a player counts as a save only when a human did it. In single

@@ -265,9 +265,9 @@ public class ResultsPanel : MonoBehaviour {
 		
 		MissionCompleteController panel = panelGO.GetComponent<MissionCompleteController>();
 		
-		panel.commons.text = Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(1) + "/15";
-		panel.rares.text = Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(2) + "/15";
-		panel.epics.text = Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(3) + "/15";
+		panel.commons.text = InventoryManager.Instance.NumberOfItemsUnlockedByRarity(1) + "/15";
+		panel.rares.text = InventoryManager.Instance.NumberOfItemsUnlockedByRarity(2) + "/15";
+		panel.epics.text = InventoryManager.Instance.NumberOfItemsUnlockedByRarity(3) + "/15";
 		
 		panel.missionText.text = mission.GetString(true);
 		
@@ -277,15 +277,15 @@ public class ResultsPanel : MonoBehaviour {
 		if(mission.reward.type == ItemType.mode) panel.rewardLevel.text = "New Mode Unlocked";
 		else if(mission.reward.rank == 1) {
 			panel.rewardLevel.text = "Common Item Unlocked";
-			panel.commons.text = ( Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(1) + 1 ).ToString() + "/15";
+			panel.commons.text = ( InventoryManager.Instance.NumberOfItemsUnlockedByRarity(1) + 1 ).ToString() + "/15";
 		}
 		else if(mission.reward.rank == 2) {
 			panel.rewardLevel.text = "Rare Item Unlocked";
-			panel.rares.text = ( Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(2) + 1 ).ToString() + "/15";
+			panel.rares.text = ( InventoryManager.Instance.NumberOfItemsUnlockedByRarity(2) + 1 ).ToString() + "/15";
 		}
 		else if(mission.reward.rank == 3) {
 			panel.rewardLevel.text = "Epic Item Unlocked";
-			panel.epics.text = ( Singleton<InventoryManager>.Instance.NumberOfItemsUnlockedByRarity(3) + 1 ).ToString() + "/15";
+			panel.epics.text = ( InventoryManager.Instance.NumberOfItemsUnlockedByRarity(3) + 1 ).ToString() + "/15";
 		}
 		
 		return panel;

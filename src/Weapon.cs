@@ -52,7 +52,7 @@ public class Weapon : MonoBehaviour {
 			target.ShieldBlock();
 		} else if (Random.value < critChance) {
 			if (byPlayer) {
-				foreach (Mission m in Singleton<InventoryManager>.Instance.currentMissions) {
+				foreach (Mission m in InventoryManager.Instance.currentMissions) {
 					if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
 						if (m.type == MissionType.crit) {
 							m.progress += 1;

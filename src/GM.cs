@@ -85,7 +85,7 @@ public class GM : MonoBehaviour {
 
 		// The timer is shown only when a counted mission needs a one- or two-minute round.
 		foreach (Mission m in InventoryManager.Instance.currentMissions) {
-			if (hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.session) {
+			if (hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 				if (m.type == MissionType.roundOneMinute || m.type == MissionType.roundTwoMinutes) {
 					timerText.gameObject.SetActive(true);
 				}

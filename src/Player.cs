@@ -818,7 +818,7 @@ public class Player : MonoBehaviour {
 
 		if (isPlayer) {
 			foreach (var m in InventoryManager.Instance.currentMissions) {
-				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 					if (m.type == MissionType.fall) {
 						m.progress += 1;
 					}
@@ -826,7 +826,7 @@ public class Player : MonoBehaviour {
 			}
 		} else {
 			foreach (var m in InventoryManager.Instance.currentMissions) {
-				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 					if (m.type == MissionType.killFrenzyExhasted  && playerNumber == -5 && energy == 0) {
 						m.progress += 1;
 					}
@@ -1068,7 +1068,7 @@ public class Player : MonoBehaviour {
 		if (!isPlayer) {
 			GM.score++;
 			foreach (var m in InventoryManager.Instance.currentMissions) {
-				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 					if (m.type == MissionType.kill) {
 						m.progress += 1;
 					} else if (m.type == MissionType.killsWhilePartnerDead) {
@@ -1174,7 +1174,7 @@ public class Player : MonoBehaviour {
 					thrown.killsRemaining -= 1;
 
 					foreach (var m in InventoryManager.Instance.currentMissions) {
-						if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+						if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 							if (m.type == MissionType.swordThrow) {
 								m.progress += 1;
 
@@ -1285,7 +1285,7 @@ public class Player : MonoBehaviour {
 						}
 
 						foreach (var m in InventoryManager.Instance.currentMissions) {
-							if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+							if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 								if (m.type == MissionType.trip) {
 									m.progress += 1;
 
@@ -1460,7 +1460,7 @@ public class Player : MonoBehaviour {
 		pinned = false;
 		if (isPlayer) {
 			foreach (var m in InventoryManager.Instance.currentMissions) {
-				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+				if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 					if (m.type == MissionType.save) {
 						// Freeing a player counts as a save only when a human did it. In single
 						// player, only the AI partner can be freed by player 1.

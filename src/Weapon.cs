@@ -53,7 +53,7 @@ public class Weapon : MonoBehaviour {
 		} else if (Random.value < critChance) {
 			if (byPlayer) {
 				foreach (Mission m in InventoryManager.Instance.currentMissions) {
-					if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.normal) {
+					if (GM.hardMode || m.scope == MissionScope.allTime || m.scope == MissionScope.singleGame) {
 						if (m.type == MissionType.crit) {
 							m.progress += 1;
 						}

@@ -1105,7 +1105,7 @@ public class Player : MonoBehaviour {
 	/// anything starts.
 	/// </summary>
 	void StartExecute() {
-		var closestPlayer = (Player)null;
+		Player closestPlayer = null;
 		var closestDistance = executeRange;
 
 		foreach (var p in GM.enemies) {
@@ -1427,7 +1427,7 @@ public class Player : MonoBehaviour {
 	}
 
 	IEnumerator ChainSpark() {
-		spark.transform.eulerAngles = new Vector3(0, 0, 180 / Mathf.PI * Mathf.Atan2(lastFacing.y, lastFacing.x) - 90);
+		spark.transform.eulerAngles = new Vector3(0, 0, Mathf.Rad2Deg * Mathf.Atan2(lastFacing.y, lastFacing.x) - 90);
 		spark.GetComponent<SpriteRenderer>().enabled = true;
 		spark.SetTrigger("Tripped");
 		yield return StartCoroutine(Auto.Wait(0.417f));
@@ -1561,8 +1561,8 @@ public class Player : MonoBehaviour {
 		fireReleased = false;
 		executePressed = false;
 
-		var closestEnemy = (Player)null;
-		var closestFallenEnemy = (Player)null;
+		Player closestEnemy = null;
+		Player closestFallenEnemy = null;
 		foreach (var p in GM.targetableEnemies) {
 			if (!p.isPlayer) {
 				if (closestEnemy == null) {
@@ -1751,8 +1751,8 @@ public class Player : MonoBehaviour {
 	/// standing fighter has velocity zero, Atan2 gives 0, so it counts as heading east.
 	/// </summary>
 	public bool IsRunningAway() {
-		var realAngle = mod((180/Mathf.PI)*Mathf.Atan2 (rigidbody2D.velocity.y, rigidbody2D.velocity.x), 360);
-		var playerAngle = mod((180/Mathf.PI)*Mathf.Atan2 (transform.position.y - partner.transform.position.y, transform.position.x - partner.transform.position.x), 360);
+		var realAngle = mod(Mathf.Rad2Deg*Mathf.Atan2 (rigidbody2D.velocity.y, rigidbody2D.velocity.x), 360);
+		var playerAngle = mod(Mathf.Rad2Deg*Mathf.Atan2 (transform.position.y - partner.transform.position.y, transform.position.x - partner.transform.position.x), 360);
 		
 		var diff = mod(realAngle - playerAngle, 360);
 

@@ -1562,7 +1562,7 @@ public class Player : MonoBehaviour {
 		executePressed = false;
 
 		Player closestEnemy = null;
-		Player closestFallenEnemy = null;
+		Player closestStandingEnemy = null;
 		foreach (var p in GM.targetableEnemies) {
 			if (!p.isPlayer) {
 				if (closestEnemy == null) {
@@ -1571,11 +1571,10 @@ public class Player : MonoBehaviour {
 					closestEnemy = p;
 				}
 
-				// closestFallenEnemy despite its name collects standing enemies (downCount == 0).
-				if (closestFallenEnemy == null && p.downCount == 0) {
-					closestFallenEnemy = p;
-				} else if (p.downCount == 0 && Vector2.Distance(p.transform.position, transform.position) < Vector2.Distance(closestFallenEnemy.transform.position, transform.position)) {
-					closestFallenEnemy = p;
+				if (closestStandingEnemy == null && p.downCount == 0) {
+					closestStandingEnemy = p;
+				} else if (p.downCount == 0 && Vector2.Distance(p.transform.position, transform.position) < Vector2.Distance(closestStandingEnemy.transform.position, transform.position)) {
+					closestStandingEnemy = p;
 				}
 			}
 		}
@@ -1598,8 +1597,8 @@ public class Player : MonoBehaviour {
 			closestEnemy = partner;
 		} else if (closestEnemy == null) {
 			closestEnemy = partner;
-		} else if (closestFallenEnemy != null && closestEnemy.downCount > 0 && Vector2.Distance(closestFallenEnemy.transform.position, transform.position) < 3f) {
-			closestEnemy = closestFallenEnemy;
+		} else if (closestStandingEnemy != null && closestEnemy.downCount > 0 && Vector2.Distance(closestStandingEnemy.transform.position, transform.position) < 3f) {
+			closestEnemy = closestStandingEnemy;
 		}
 
 		var distance = Vector2.Distance(closestEnemy.transform.position, transform.position);

@@ -1305,11 +1305,11 @@ public class Player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// num is stored negated, so enemy types are -1 to -6, and positive numbers stay for human
+	/// enemyType 1 to 6 is stored negated as playerNumber, so positive numbers stay for human
 	/// players. Any enemy type starts with collisions off until it reaches entryPoint.
 	/// </summary>
-	public void SetupAI(int num, Vector2 entryPoint) {
-		playerNumber = -num;
+	public void SetupAI(int enemyType, Vector2 entryPoint) {
+		playerNumber = -enemyType;
 		this.entryPoint = entryPoint;
 
 		if (playerNumber < 0) {

@@ -26,23 +26,23 @@ public class ChainManager : MonoBehaviour {
 		listOfLinks = new List<ChainLink>();
 		
 		// Buff calculations
-		StatManager statTankGood = GameObject.Find("Player1Stats").GetComponent<StatManager>();
-		StatManager statTankBad = GameObject.Find("Player2Stats").GetComponent<StatManager>();
+		StatManager player1Stats = GameObject.Find("Player1Stats").GetComponent<StatManager>();
+		StatManager player2Stats = GameObject.Find("Player2Stats").GetComponent<StatManager>();
 		
 		// For example, stats of 0.5 and 1.0 give a fall speed of 2.0.
-		chainFallSpeed = 3.5f - statTankGood.statChainFallSpeed - statTankBad.statChainFallSpeed;
-		ModifyChainLength(statTankGood.statChainLength + statTankBad.statChainLength);
+		chainFallSpeed = 3.5f - player1Stats.statChainFallSpeed - player2Stats.statChainFallSpeed;
+		ModifyChainLength(player1Stats.statChainLength + player2Stats.statChainLength);
 		
 		// Reach scales by the same factor as chainLength and then shrinks by a fixed 2.5.
-		GM.player1.maxDistance *= 1 + statTankGood.statChainLength + statTankBad.statChainLength;
-		GM.player2.maxDistance *= 1 + statTankGood.statChainLength + statTankBad.statChainLength;
+		GM.player1.maxDistance *= 1 + player1Stats.statChainLength + player2Stats.statChainLength;
+		GM.player2.maxDistance *= 1 + player1Stats.statChainLength + player2Stats.statChainLength;
 		
 		GM.player1.maxDistance -= 2.5f;
 		GM.player2.maxDistance -= 2.5f;
 		
 		bool isSpiky = false;
 		
-		if (statTankGood.statSpikyChainChance + statTankBad.statSpikyChainChance > 0) {
+		if (player1Stats.statSpikyChainChance + player2Stats.statSpikyChainChance > 0) {
 			isSpiky = true;
 		}
 		

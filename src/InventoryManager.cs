@@ -167,8 +167,7 @@ public class InventoryManager : Singleton<InventoryManager> {
 	/// level once theirs are all unlocked, and null comes back once nothing is left to pick.
 	/// </summary>
 	public Item UnlockRandomItem(int rewardLevel) {
-		ArrayList allItems = null;
-		allItems = GetAllLockedItems(rewardLevel);
+		ArrayList allItems = GetAllLockedItems(rewardLevel);
 		if ( rewardLevel == 0 ) {
 			PlayerPrefsX.SetBool("HardmodeUnlocked", true);
 			return new Item(1, ItemType.mode, 2, "Hard Mode", "You can now select hard mode\nfrom the gear menu");

@@ -59,9 +59,7 @@ public class MenuManager : MonoBehaviour
         }
         // The controller count decides which entries are selectable. 0 allows only entry 0, 1
         // allows entries 0 to 2, 2 allows all four. Unavailable entries are drawn at half alpha.
-        int joysticks = 0;
-        string[] joystickNames = Input.GetJoystickNames();
-        joysticks = joystickNames.Length;
+        int joysticks = Input.GetJoystickNames().Length;
 
         if (joysticks == 0)
         {

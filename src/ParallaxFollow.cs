@@ -17,6 +17,6 @@ public class ParallaxFollow : MonoBehaviour
     {
         // Each axis is target × ratio + offset. A ratio of 0.5 moves half as far as the target.
         // The object keeps its own z.
-        transform.position = new Vector3(target.position.x * ratio.x + offset.x, target.position.y * ratio.y + offset.y, transform.localPosition.z); ;
+        transform.position = new Vector3(target.position.x * ratio.x + offset.x, target.position.y * ratio.y + offset.y, transform.localPosition.z);
     }
 }

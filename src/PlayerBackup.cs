@@ -89,7 +89,7 @@ public class PlayerBackup : MonoBehaviour
 			weapon.Attack();
 		
 		float distance = (rigidbody2D.velocity - partner.rigidbody2D.velocity).magnitude;
-		float distancePlayers = Vector2.Distance((Vector2)partner.transform.position, (Vector2)transform.position);
+		float distancePlayers = Vector2.Distance(partner.transform.position, transform.position);
 		Debug.Log(distancePlayers);
 		// Both conditions must hold: the players are more than 7.5 apart and their velocities
 		// differ by more than fallSpeed.

@@ -46,20 +46,20 @@ public class ChainManager : MonoBehaviour {
 			isSpiky = true;
 		}
 		
-		GameObject temp;
+		GameObject link;
 		GameObject last = chainStart;
 		// Each pass adds two links, so the chain holds 2 * chainLength links hinged in order from
 		// chainStart to chainEnd.
 		for (int i = 0; i < chainLength; i++) {
-			temp = (GameObject)(Instantiate(chain1Prefab));
-			listOfLinks.Add(temp.GetComponent<ChainLink>());
-			last.GetComponent<HingeJoint2D>().connectedBody = temp.rigidbody2D;
+			link = (GameObject)(Instantiate(chain1Prefab));
+			listOfLinks.Add(link.GetComponent<ChainLink>());
+			last.GetComponent<HingeJoint2D>().connectedBody = link.rigidbody2D;
 			last = (GameObject)(Instantiate(chain1Prefab));
 			listOfLinks.Add(last.GetComponent<ChainLink>());
-			temp.GetComponent<HingeJoint2D>().connectedBody = last.rigidbody2D;
+			link.GetComponent<HingeJoint2D>().connectedBody = last.rigidbody2D;
 			
 			if (isSpiky) {
-				temp.GetComponentInChildren<SpriteRenderer>().sprite = spikeChainLink;
+				link.GetComponentInChildren<SpriteRenderer>().sprite = spikeChainLink;
 				last.GetComponentInChildren<SpriteRenderer>().sprite = spikeChainLink;
 			}
 		}

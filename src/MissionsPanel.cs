@@ -29,13 +29,13 @@ public class MissionsPanel : MonoBehaviour
 
             if (InventoryManager.Instance.currentMissions[i].type != MissionType.noMoreMissions)
             {
-                Item temp = InventoryManager.Instance.currentMissions[i].reward;
+                Item reward = InventoryManager.Instance.currentMissions[i].reward;
 
-                rewards[i].text = temp.name;
+                rewards[i].text = reward.name;
 
                 // Indexed by rank directly, unlike the rank - 1 used in
                 // MissionCompleteNotification.
-                rewards[i].color = qualityColours[temp.rank];
+                rewards[i].color = qualityColours[reward.rank];
             }
             else
             {

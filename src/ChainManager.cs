@@ -51,10 +51,10 @@ public class ChainManager : MonoBehaviour {
 		// Each pass adds two links, so the chain holds 2 * chainLength links hinged in order from
 		// chainStart to chainEnd.
 		for (int i = 0; i < chainLength; i++) {
-			link = (GameObject)(Instantiate(chain1Prefab));
+			link = (GameObject)Instantiate(chain1Prefab);
 			listOfLinks.Add(link.GetComponent<ChainLink>());
 			last.GetComponent<HingeJoint2D>().connectedBody = link.rigidbody2D;
-			last = (GameObject)(Instantiate(chain1Prefab));
+			last = (GameObject)Instantiate(chain1Prefab);
 			listOfLinks.Add(last.GetComponent<ChainLink>());
 			link.GetComponent<HingeJoint2D>().connectedBody = last.rigidbody2D;
 			

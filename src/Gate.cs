@@ -42,7 +42,7 @@ public class Gate : MonoBehaviour {
 			float total = enemyArray[1] + enemyArray[2] + enemyArray[3] + enemyArray[4] + enemyArray[5] + enemyArray[6];
 
 			while (total > 0) {
-				Player currentEnnemy = (Player)(Instantiate(playerPrefab, enemyStart.position + (Vector3)Random.insideUnitCircle, Quaternion.identity));
+				Player currentEnnemy = (Player)Instantiate(playerPrefab, enemyStart.position + (Vector3)Random.insideUnitCircle, Quaternion.identity);
 				GM.enemies.AddLast(currentEnnemy);
 				
 				// The roll picks a type weighted by the counts left. With counts 2 and 1, a roll

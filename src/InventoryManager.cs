@@ -187,7 +187,7 @@ public class InventoryManager : Singleton<InventoryManager> {
 	/// </summary>
 	private ArrayList GetAllLockedItems(int level, int lowest = 1) {
 		ArrayList allLockedItems = new ArrayList();
-		// move up in rank untill something is unlocked
+		// move down in rank until something is locked
 		for (int i = level; allLockedItems.Count == 0 && i >= lowest; i--) {
 			// add locked swords
 			for (int j = 0; j < 5; j++) {
